@@ -67,6 +67,7 @@ namespace Pyramid {
                         writer.WriteAttributeString("xml", "lang", "http://www.w3.org/XML/1998/namespace", "sv");
                         writer.WriteValue(this.Message);
                         writer.WriteEndElement();
+                        writer.WriteEndElement();
                         if (this.Detail != null) writer.WriteElementString("Detail", xmlNamespace, this.Detail);
                     }
                 }
