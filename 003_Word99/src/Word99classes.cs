@@ -2,6 +2,24 @@ namespace Word99
 {
 	using System.Runtime.InteropServices;
 
+	#region Cell
+	[ComImport()]
+	[Guid("0002094E-0000-0000-C000-000000000046")]
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+	internal interface Cell
+	{
+	}
+	#endregion
+
+	#region Columns
+	[ComImport()]
+	[Guid("0002094B-0000-0000-C000-000000000046")]
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+	internal interface Columns
+	{
+	}
+	#endregion
+
 	#region Range
 	/// <summary>
 	/// Late-bound IDispatch view of a word-processor Range; calls go through the DispIds below, so
