@@ -7,6 +7,7 @@ cd "$(dirname "$0")/.."
 root=$PWD
 run=$(mktemp -d)
 trap 'kill $(jobs -p) 2>/dev/null; wait; rm -rf "$run"' EXIT
+trap exit INT TERM
 dotnet build Pyramid.slnx -nologo -v q
 if [ "$1" = test ]; then
     http=8190 fastcgi=9190 wts=8900 files=$run/files site=$run/site
