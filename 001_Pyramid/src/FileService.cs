@@ -1,5 +1,4 @@
 namespace Pyramid {
-    using System;
     using System.IO;
     using System.Web;
 

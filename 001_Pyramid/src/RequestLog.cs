@@ -1,5 +1,4 @@
 namespace Pyramid {
-    using System;
     using System.Web;
 
     /// <summary>Visar anropet som loggats på raden ?id=N i loggdatabasen.</summary>

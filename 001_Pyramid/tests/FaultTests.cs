@@ -24,11 +24,11 @@ namespace Pyramid.Tests {
 
         [Theory]
         [InlineData("text/plain", "A & B")]
-        [InlineData("text/html", "<title>A &amp; B</title>")]
+        [InlineData("text/html", "<html><title>A &amp; B</title>")]
         public void WriteToResponseWritesText(string contentType, string expected) {
             var output = new StringWriter();
             new Fault("A & B", "Detalj").WriteToResponse(output, contentType);
-            Assert.StartsWith(expected, output.ToString().Replace("<html>", ""));
+            Assert.StartsWith(expected, output.ToString());
             Assert.Contains("Detalj", output.ToString());
         }
 

@@ -8,8 +8,7 @@ namespace Microsoft.Web.Administration
 
     public enum ManagedPipelineMode
     {
-        Integrated,
-        Classic
+        Integrated
     }
 
     public class ServerManager : IDisposable
