@@ -34,9 +34,10 @@ namespace Pyramid {
                 if (!(ex is Pyramid.Fault)) {
                     // Logga det oförväntade felet i händelseloggen.
                     try {
-                        var log = new System.Diagnostics.EventLog("Application");
-                        log.Source = "Pyramid";
-                        log.WriteEntry("Ett fel inträffade i Pyramid Web Service.\n\n" + ex.Message + "\n\n" + ex.ToString(), System.Diagnostics.EventLogEntryType.Error);
+                        using (var log = new System.Diagnostics.EventLog("Application")) {
+                            log.Source = "Pyramid";
+                            log.WriteEntry("Ett fel inträffade i Pyramid Web Service.\n\n" + ex.Message + "\n\n" + ex.ToString(), System.Diagnostics.EventLogEntryType.Error);
+                        }
                     } catch (Exception) { }
 
                     try { app.Context.RemapHandler(new DoNothing()); } catch (InvalidOperationException) { }

@@ -34,7 +34,7 @@ namespace Pyramid {
         /// <summary>Logger anropet.</summary>
         public void LogRequest(object sender, EventArgs e) {
             var app = (HttpApplication) sender;
-            if (!ShouldLog(app.Context) || app.Context.Items["CompanyNumber"] == null) {
+            if (!ShouldLog(app.Context) || app.Context.Items["CompanyNumber"] == null || app.Context.Items["Stopwatch"] == null) {
                 return; // Felaktig URL till webservice?
             }
             var companyNumber = (int)app.Context.Items["CompanyNumber"];
@@ -65,7 +65,7 @@ namespace Pyramid {
                     command.Parameters.AddWithValue("@wtstries", wtsTries);
                     command.Parameters.AddWithValue("@contenttype", app.Response.ContentType);
                     command.Parameters.AddWithValue("@charset", app.Response.Charset);
-                    if (LogSettings.Default.AlsoLogRequestAndResponseContent) {
+                    if (LogSettings.Default.AlsoLogRequestAndResponseContent && app.Context.Items["ResponseRecorder"] != null) {
                         command.CommandText = "insert into log(timestamp, companynumber, milliseconds, wtstries, contenttype, charset, request, response) values (@timestamp, @companynumber, @milliseconds, @wtstries, @contenttype, @charset, @request, @response)";
                         var requestContent = new byte[app.Request.InputStream.Length];
                         app.Request.InputStream.Seek(0, System.IO.SeekOrigin.Begin);
@@ -94,7 +94,7 @@ namespace Pyramid {
             }
 
             /// <summary>Stänger inspelningen och den underliggande strömmen.</summary>
-            public void Close() {
+            public override void Close() {
                 this.recordingStream.Close();
                 this.output.Close();
                 base.Close();
