@@ -265,7 +265,7 @@ using UnsafeDelegates;
                     if (IisVersion < 7)
                     {
                         TaskDialog.ShowError("Datorns IIS-version stöds inte.",
-                                             "IIS är version " + IisVersion + ". Endast version 7 eller senare stöds av denna modul. För IIS 5 och 6 ska istället pbsws.dll användas.", "Installation av Pyramid webbtjänst","","", null);
+                                             "IIS är version " + IisVersion + ". Endast version 7 eller senare stöds av denna modul. För IIS 5 och 6 ska istället pbsws.dll användas.", "", "Installation av Pyramid webbtjänst","", null);
                         Close();
                     }
 
@@ -334,6 +334,11 @@ Tillgång till anropsloggen ges normalt sett endast åt anrop från samma dator.
         private void InstallButton_Click(object sender, RoutedEventArgs e)
         {
             string installFolder = InstallFolderBox.Text;
+            if (standardIisConfigurationRadioButton.IsChecked.Value && string.IsNullOrWhiteSpace(applicationNameBox.Text))
+            {
+                TaskDialog.ShowError("Inget programnamn angivet.", "Ange programnamnet som webbtjänsten ska installeras under.", "", "Installation av Pyramid webbtjänst", "", null);
+                return;
+            }
             try
             {
                 Mouse.OverrideCursor = Cursors.Wait;
@@ -358,12 +363,14 @@ Tillgång till anropsloggen ges normalt sett endast åt anrop från samma dator.
                         aspNetRegIis.StartInfo.RedirectStandardError = true;
                         aspNetRegIis.StartInfo.CreateNoWindow = true;
                         aspNetRegIis.Start();
+                        var standardError = aspNetRegIis.StandardError.ReadToEndAsync();
+                        string standardOutput = aspNetRegIis.StandardOutput.ReadToEnd();
                         aspNetRegIis.WaitForExit();
                         if (aspNetRegIis.ExitCode != 0)
                         {
                             TaskDialog.ShowError("Fel vid registrering av ASP.NET 4.",
                                 aspNetRegIis.StartInfo.FileName + " " + aspNetRegIis.StartInfo.Arguments + "\nreturnerade felkod " + aspNetRegIis.ExitCode + ".",
-                                aspNetRegIis.StandardOutput.ReadToEnd() + "\n\n" + aspNetRegIis.StandardError.ReadToEnd(),
+                                standardOutput + "\n\n" + standardError.Result,
                                 @"Installation av Pyramid Webbtjänst", "", null);
                             return;
                         }
