@@ -245,8 +245,8 @@ using UnsafeDelegates;
             }
             else
             {
-                object IIS = Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\Microsoft\InetStp", "MajorVersion", null);
-                if (IIS == null)
+                object iisMajorVersion = Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\Microsoft\InetStp", "MajorVersion", null);
+                if (iisMajorVersion == null)
                 {
                     TaskDialog.ShowError("IIS är inte installerad.",
                                          "Installera \"Internet Information Services\" från <A HREF=\"OptionalFeatures\">Aktivera eller inaktivera Windows-funktioner</A> i kontrollpanelen.", "", 
@@ -261,7 +261,7 @@ using UnsafeDelegates;
                 }
                 else
                 {
-                    IisVersion = (int)IIS;
+                    IisVersion = (int)iisMajorVersion;
                     if (IisVersion < 7)
                     {
                         TaskDialog.ShowError("Datorns IIS-version stöds inte.",
